@@ -20,6 +20,10 @@ namespace TemplateCall
         static bool firstTime = true;
         static byte[] dwZipped;
         /// <summary>
+        /// Base address of the feed, up to and including "xmls/"; both feed addresses are built on it.
+        /// </summary>
+        public static String feedBaseAddress = "https://affiliates-xml.winner.co.il/xmls/";
+        /// <summary>
         /// Each instance has its own lock strings, but identical literals are interned, so all
         /// instances share the same monitor objects.
         /// </summary>
@@ -49,7 +53,7 @@ namespace TemplateCall
                     try {
                         writer.WriteLine(DateTime.Now.ToLongDateString() + " " + DateTime.Now.ToLongTimeString() + " getTemplatesStarted");
                         WebRequest request = null;
-                        Uri theUri = new Uri("https://affiliates-xml.winner.co.il/xmls/RPMProgrammList_1.json");
+                        Uri theUri = new Uri(feedBaseAddress + "RPMProgrammList_1.json");
                         request = WebRequest.CreateDefault(theUri);
                         WebResponse response = request.GetResponse();
                         Stream res = response.GetResponseStream();
@@ -77,7 +81,7 @@ namespace TemplateCall
                                         // called.
                                         if (list1.array[i].rpmProgrammeTemplates[j].templateId < 8) {
                                             WebRequest request0 = null;
-                                            Uri theUri0 = new Uri("https://affiliates-xml.winner.co.il/xmls/RPMWinnerLinePresentData_"
+                                            Uri theUri0 = new Uri(feedBaseAddress + "RPMWinnerLinePresentData_"
                                                             + list1.array[i].rpmProgrammeTemplates[j].templateId + "_"
                                                             + list1.array[i].rpmProgrammeTemplates[j].rpmProgrammes[0].rpmProgrammeId + ".json");
                                             request0 = WebRequest.CreateDefault(theUri0);
