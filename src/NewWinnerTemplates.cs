@@ -55,8 +55,8 @@ namespace TemplateCall
                         WebRequest request = null;
                         Uri theUri = new Uri(feedBaseAddress + "RPMProgrammList_1.json");
                         request = WebRequest.CreateDefault(theUri);
-                        WebResponse response = request.GetResponse();
-                        Stream res = response.GetResponseStream();
+                        using WebResponse response = request.GetResponse();
+                        using Stream res = response.GetResponseStream();
                         writer.WriteLine(DateTime.Now.ToLongDateString() + " " + DateTime.Now.ToLongTimeString() + " Calledhttps://affiliatesxml.winner.co.il/xmls/RPMProgrammList_1.json");
                         DataContractJsonSerializer ser = new DataContractJsonSerializer(typeof(List1));
                         List1 list1 = (List1)ser.ReadObject(res);
@@ -85,8 +85,8 @@ namespace TemplateCall
                                                             + list1.array[i].rpmProgrammeTemplates[j].templateId + "_"
                                                             + list1.array[i].rpmProgrammeTemplates[j].rpmProgrammes[0].rpmProgrammeId + ".json");
                                             request0 = WebRequest.CreateDefault(theUri0);
-                                            WebResponse response0 = request0.GetResponse();
-                                            Stream res0 = response0.GetResponseStream();
+                                            using WebResponse response0 = request0.GetResponse();
+                                            using Stream res0 = response0.GetResponseStream();
                                             Template template = (Template)ser2.ReadObject(res0);
                                             // Parsed before json2Dwinner so that a bad timestamp
                                             // aborts this template before any rows are added.

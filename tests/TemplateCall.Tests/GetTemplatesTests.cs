@@ -76,6 +76,9 @@ namespace TemplateCall.Tests
             saved.ReadXml("machzor561.xml");
             Assert.Equal(2, saved.winner.Rows.Count);
             Assert.Contains("Success", File.ReadAllText("callStat561.txt"));
+            // Both feed responses are closed once the run ends, so nothing still holds the files.
+            new FileStream(Path.Combine(feed, "RPMProgrammList_1.json"), FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
+            new FileStream(templateFile, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
         }
 
         [Fact]
