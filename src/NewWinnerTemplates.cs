@@ -170,10 +170,10 @@ namespace TemplateCall
             return false;
         }
         /// <summary>
-        /// Builds rows in a scratch dataset and copies them into dw0, which here is the caller's
-        /// accumulating dataset, not the static field.
+        /// Builds rows in a scratch dataset and copies them into dw, the caller's accumulating
+        /// dataset.
         /// </summary>
-        public DWinner json2Dwinner(DWinner dw0, Template template) {
+        public DWinner json2Dwinner(DWinner dw, Template template) {
             DWinner resDw = new DWinner();
             for (int i = 0; i < template.exportedProgrammeEntries.Length; i++) {
                 // Restricted entry ids are joined with a trailing comma, e.g. [4,7] becomes
@@ -254,9 +254,9 @@ namespace TemplateCall
             // to the target one by one.
             DataRow[] dr = resDw.winner.Select("id>0");
             for (int i = 0; i <  dr.Length; i++) {
-                dw0.winner.Rows.Add(dr[i].ItemArray);
+                dw.winner.Rows.Add(dr[i].ItemArray);
             }
-            return dw0;
+            return dw;
         } // json2Dwinner
     }
 }
