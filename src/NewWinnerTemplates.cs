@@ -184,13 +184,13 @@ namespace TemplateCall
                         restList = restList + template.exportedProgrammeEntries[i].restrictedEntries[rl] + ",";
                     } // for
                 }
-                string t0 = "";
+                string singleBets = "";
                 if (template.exportedProgrammeEntries[i].market.allowSingleBets) {
-                    t0 = "S";
+                    singleBets = "S";
                 }
-                string t1 = "";
+                string doubleBets = "";
                 if (template.exportedProgrammeEntries[i].market.allowDoubleBets) {
-                    t1 = "D";
+                    doubleBets = "D";
                 }
                 // Three slots per match, one per outcome index; an index outside 1 to 3 throws
                 // IndexOutOfRangeException.
@@ -241,7 +241,7 @@ namespace TemplateCall
                                     (short)template.exportedProgrammeEntries[i].awayOpponentId,
                                     false, false, false,
                                     false, "א", "",
-                                    false, "", 0, t0, t1,
+                                    false, "", 0, singleBets, doubleBets,
                                     -1, "", 1,
                                     template.exportedProgrammeEntries[i].index,
                                     template.templateIndex,
