@@ -76,8 +76,8 @@ namespace TemplateCall
                             if (list1.array[i].gameName == "Line") {
                                 for (int j = 0; j < list1.array[i].rpmProgrammeTemplates.Length; j++) {
                                     try {
-                                        // Templates with id 8 or higher are listed in general rows
-                                        // only if below 8; others are skipped but still logged as
+                                        // Only templates with id below 8 are fetched and listed in
+                                        // general rows; others are skipped but still logged as
                                         // called.
                                         if (list1.array[i].rpmProgrammeTemplates[j].templateId < 8) {
                                             WebRequest request0 = null;
@@ -155,7 +155,7 @@ namespace TemplateCall
         /// </summary>
         private bool checkNew(DWinner dw) {
             // dw0 is created at field initialisation and reassigned only to non-null datasets, so
-            // this test does not pass in the shown code.
+            // this test never passes.
             if (dw0 == null) {
                 return true;
             }

@@ -17,13 +17,13 @@ namespace TemplateCall.templateList
         [DataMember] public string gameName;
         [DataMember] public string gameExternalReference;
         /// <summary>
-        /// Kept as received and not read by the shown code.
+        /// Kept as received; nothing reads it.
         /// </summary>
         [DataMember] public string indexingMode;
         [DataMember] public RpmProgrammeTemplates[] rpmProgrammeTemplates;
     }
     /// <summary>
-    /// getTemplates builds a data feed only for entries with templateId below 8, and uses only the
+    /// getTemplates fetches a data file only for entries with templateId below 8, and uses only the
     /// first programme of each.
     /// </summary>
     [DataContract] public struct RpmProgrammeTemplates
